@@ -1,0 +1,90 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using BrineTor.Data;
+
+namespace BrineTor.BL.Services
+{
+    using Data;
+
+    internal class WallPaperServices
+    {
+        public static void AddIncludeFolder(string folderPath)
+        {
+            // A count of 0 means the folder is not stored yet, which keeps duplicates out.
+            if (GetIncludedFolder(folderPath) == 0)
+            {
+                Dal.GetInstance.AddIncludeFolder(folderPath);
+            }
+        }
+
+        public static void DeleteIncludedFolder(string folderPath)
+        {
+            Dal.GetInstance.DeleteIncludeFolder(folderPath);
+        }
+
+        public static void addExcludeWallPaper(string filePath)
+        {
+            Dal.GetInstance.AddExcludeWallpaper(filePath);
+        }
+
+        public static int getExcludeWallPaper(string filePath)
+        {
+            var result = Dal.GetInstance.GetExcludeWallPaper(filePath);
+            return result;
+        }
+
+        private static int GetIncludedFolder(string folderPath)
+        {
+            var result = Dal.GetInstance.GetIncludeFolder(folderPath);
+            return result;
+        }
+
+        public static IList<string> GetIncludedFolders()
+        {
+            var result = Dal.GetInstance.GetIncludeFolders();
+            return result;
+        }
+
+        public static string GetRandomWallpaper()
+        {
+            // ArrayList holds FileInfo entries; they are cast back when one is picked.
+            ArrayList files = new ArrayList();
+            var liste = GetIncludedFolders();
+            if (liste == null || liste.Count == 0)
+            {
+                // Thrown instead of returning empty so the caller can prompt the user to pick
+                // folders.
+                throw new Exception("No Picure Folder Found." + Environment.NewLine
+                                         + "Please go to Options -> Manage Selection Folders");
+            }
+
+            foreach (String source in liste)
+            {
+                DirectoryInfo dirInfo = new DirectoryInfo(source);
+                // Subfolders are searched too, and a missing folder makes GetFiles throw.
+                files.AddRange(dirInfo.GetFiles("*.png", SearchOption.AllDirectories));
+                files.AddRange(dirInfo.GetFiles("*.jpg", SearchOption.AllDirectories));
+                files.AddRange(dirInfo.GetFiles("*.jpeg", SearchOption.AllDirectories));
+            }
+
+            if (files.Count > 0)
+            {
+                Random r = new Random();
+                var ret = ((FileInfo)files[r.Next(0, files.Count)]).FullName;
+                if (getExcludeWallPaper(ret) == 0)
+                {
+                    return ret;
+                }
+
+                // Retries by recursion with a fresh scan each time; if every file is excluded this
+                // never ends and the stack overflows.
+                return GetRandomWallpaper();
+            }
+
+            // Empty means folders exist but hold no png, jpg or jpeg files.
+            return string.Empty;
+        }
+    }
+}
