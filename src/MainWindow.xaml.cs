@@ -193,6 +193,9 @@ namespace BrineTor
             {
                 string xaml = HTMLConverter.htmltoxamlconverter.ConvertHtmlToXaml(((TextSyndicationContent)_objNewVersion.Content).Text, true);
                 var fd = (FlowDocument)XamlReader.Parse(xaml);
+                var viewer = new NewsViewer { DataContext = new News { Title = _objNewVersion.Title.Text } };
+                viewer.docViewer.Document = fd;
+                viewer.ShowDialog();
             }
             if (_news != null && _objNewVersion==null )
             {
@@ -315,7 +318,7 @@ namespace BrineTor
         /// Retries with a fresh random pick until Util.ChangeWallPaper reports success. Only an
         /// exception ends the loop early, and it is then shown to the user.
         /// </summary>
-        private void ChangeWallpaper()
+        internal void ChangeWallpaper()
         {
             try
             {

@@ -1,4 +1,3 @@
-using CommonSerevice.Executore;
 using Quartz;
 using Quartz.Collection;
 using Quartz.Impl;
@@ -23,8 +22,7 @@ namespace BrineTor.AllTask
             }
             catch (Exception)
             {
-                // Fallback when the setting can't be read. The trigger treats this value as
-                // seconds, not minutes.
+                // Fallback when the setting can't be read, in minutes like the setting.
                 changemin = 10;
             }
 
@@ -37,7 +35,7 @@ namespace BrineTor.AllTask
             var triggerListExe = TriggerBuilder.Create()
                  .WithIdentity("trigger1", "group1")
                  .StartNow()
-                 .WithSimpleSchedule(x => x.WithIntervalInSeconds(changemin).RepeatForever())
+                 .WithSimpleSchedule(x => x.WithIntervalInMinutes(changemin).RepeatForever())
                  .Build();
 
             //Assign task and trigger
@@ -97,7 +95,7 @@ namespace BrineTor.AllTask
                     // equal chance.
                     int getrand = rand.Next(1, pictrueline.Count + 1);
                     string pic = pictrueline[getrand - 1];
-                    CommonSerevice.Utils.Util.ChangeWallPaper(pic);
+                    BrineTor.Utils.Util.ChangeWallPaper(pic);
                     break;
                 }
             }

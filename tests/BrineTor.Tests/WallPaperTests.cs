@@ -1,0 +1,86 @@
+namespace BrineTor.Tests
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using BrineTor.AllTask;
+    using BrineTor.BL.Services;
+    using BrineTor.Properties;
+    using BrineTor.Utils;
+    using Xunit;
+
+    public class WallPaperTests
+    {
+        [Fact]
+        public void IncludedFoldersAreStoredOnceAndRemoved()
+        {
+            var first = TestFiles.NewFolder();
+            var second = TestFiles.NewFolder();
+            try
+            {
+                WallPaperServices.AddIncludeFolder(first);
+                WallPaperServices.AddIncludeFolder(first);
+                WallPaperServices.AddIncludeFolder(second);
+                Assert.Equal(new[] { first, second }, WallPaperServices.GetIncludedFolders());
+
+                WallPaperServices.DeleteIncludedFolder(second);
+                Assert.Equal(new[] { first }, WallPaperServices.GetIncludedFolders());
+            }
+            finally
+            {
+                WallPaperServices.DeleteIncludedFolder(first);
+                WallPaperServices.DeleteIncludedFolder(second);
+            }
+        }
+
+        [Fact]
+        public void ChangeWallpaperSkipsExcludedPicturesAndNeedsAFolder()
+        {
+            var error = Assert.Throws<Exception>(() => WallPaperServices.GetRandomWallpaper());
+            Assert.StartsWith("No Picure Folder Found.", error.Message);
+
+            var folder = TestFiles.NewFolder();
+            var pictures = TestFiles.Pictures(folder, "a.jpg", "b.png", "c.jpeg");
+            var desktop = Path.Combine(folder, "desktop.txt");
+            Environment.SetEnvironmentVariable("DESKTOP_WALLPAPER", desktop);
+            WallPaperServices.AddIncludeFolder(folder);
+            WallPaperServices.addExcludeWallPaper(pictures[1]);
+            try
+            {
+                for (var i = 0; i < 20; i++)
+                {
+                    Assert.True(Util.ChangeWallPaper(WallPaperServices.GetRandomWallpaper()));
+                    Assert.Contains(Settings.Default.CurrentWallPaper, new[] { pictures[0], pictures[2] });
+                    Assert.Equal(Settings.Default.CurrentWallPaper, File.ReadAllText(desktop));
+                }
+
+                Assert.False(Util.ChangeWallPaper(Path.Combine(folder, "missing.jpg")));
+                Assert.Contains(Settings.Default.CurrentWallPaper, pictures);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DESKTOP_WALLPAPER", null);
+                WallPaperServices.DeleteIncludedFolder(folder);
+            }
+        }
+
+        [Fact]
+        public void SchedulerJobSetsAPictureOfTheSites()
+        {
+            var root = TestFiles.NewFolder();
+            var pictures = Enum.GetValues(typeof(Providers)).Cast<Providers>().Where(p => p != Providers.Own)
+                .SelectMany(p => TestFiles.Pictures(Path.Combine(root, p.ToString()), p + ".jpg")).ToList();
+            Settings.Default.WallPapersPath = root;
+            Settings.Default.CurrentWallPaper = string.Empty;
+            Settings.Default.Save();
+
+            var job = new AllJob();
+            job.StartJob();
+            for (var i = 0; i < 100 && Settings.Default.CurrentWallPaper == string.Empty; i++)
+                System.Threading.Thread.Sleep(100);
+            job.Shutdown(true);
+
+            Assert.Contains(Settings.Default.CurrentWallPaper, pictures);
+        }
+    }
+}
