@@ -31,7 +31,7 @@ namespace BrineTor.Tests
 
     /// <summary>
     /// Starts the web sites' stand-in on a loopback port and points the program's proxy settings
-    /// and the system's default proxy at it.
+    /// at it.
     /// </summary>
     public sealed class WebFixture : IDisposable
     {
@@ -42,15 +42,16 @@ namespace BrineTor.Tests
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            _server = new SiteServer(_root, port);
+            _server = new SiteServer(_root, Port);
             Settings.Default.UseProxy = true;
             Settings.Default.ProxyIp = "127.0.0.1";
-            Settings.Default.ProxyPort = port.ToString();
+            Settings.Default.ProxyPort = Port.ToString();
             Settings.Default.ProxyLogin = string.Empty;
-            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
         }
+
+        public int Port { get; private set; }
 
         /// <summary>
         /// Makes the site answer url with content; a url ending in / is a folder's index.html.

@@ -2,6 +2,7 @@ namespace BrineTor.Tests
 {
     using System.IO;
     using System.Linq;
+    using System.Net;
     using BrineTor.BL.Providers;
     using BrineTor.BL.Services;
     using BrineTor.Data;
@@ -53,11 +54,20 @@ namespace BrineTor.Tests
         {
             var installed = Util.GetAppVersion();
             var above = new System.Version(installed.Major, installed.Minor, installed.Build, installed.Revision + 1);
-            _web.Serve(FeedUrl, Feed(above.ToString(), installed.ToString()));
-            Assert.Equal(above.ToString(), NewsService.CheckVersion().Title.Text);
+            var systemProxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", _web.Port);
+            try
+            {
+                _web.Serve(FeedUrl, Feed(above.ToString(), installed.ToString()));
+                Assert.Equal(above.ToString(), NewsService.CheckVersion().Title.Text);
 
-            _web.Serve(FeedUrl, Feed(installed.ToString(), above.ToString()));
-            Assert.Null(NewsService.CheckVersion());
+                _web.Serve(FeedUrl, Feed(installed.ToString(), above.ToString()));
+                Assert.Null(NewsService.CheckVersion());
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = systemProxy;
+            }
         }
 
         [Fact]
