@@ -34,6 +34,25 @@ namespace BrineTor.Tests
         }
 
         [Fact]
+        public void OwnPicturesAreThoseOfTheIncludedFolders()
+        {
+            Assert.Empty(Util.LoadImage(Providers.Own, null));
+
+            var folder = TestFiles.NewFolder();
+            var pictures = TestFiles.Pictures(folder, "a.jpg", "notes.txt").Take(1)
+                .Concat(TestFiles.Pictures(Path.Combine(folder, "sub"), "b.png"));
+            WallPaperServices.AddIncludeFolder(folder);
+            try
+            {
+                Assert.Equal(pictures.OrderBy(p => p), Util.LoadImage(Providers.Own, null).OrderBy(p => p));
+            }
+            finally
+            {
+                WallPaperServices.DeleteIncludedFolder(folder);
+            }
+        }
+
+        [Fact]
         public void ChangeWallpaperSkipsExcludedPicturesAndNeedsAFolder()
         {
             var error = Assert.Throws<Exception>(() => WallPaperServices.GetRandomWallpaper());

@@ -27,6 +27,8 @@ namespace BrineTor.Tests
             _web.Serve("http://www.goodfon.example/1920x1080/town.jpg", "town");
             _web.Serve("http://www.goodfon.example/1280x800/", "<a href=\"/1280x800/lake.jpg\">lake</a>");
             _web.Serve("http://www.goodfon.example/1280x800/lake.jpg", "lake");
+            _web.Serve("http://www.goodfon.example/1600x900/", "<img src=\"/thumbs/dune.jpg\"><a href=\"http://www.goodfon.example/1600x900/dune.jpg\">");
+            _web.Serve("http://www.goodfon.example/1600x900/dune.jpg", "dune");
             var folder = Path.Combine(TestFiles.NewFolder(), "GoodFon");
             WallPaperServices.addExcludeWallPaper(Path.Combine(folder, "town.jpg"));
             var disabled = ResolutionServices.GetResolutions().Cast<Resolution>().Single(r => r.Name == "1280x800");
@@ -37,9 +39,10 @@ namespace BrineTor.Tests
                 var provider = new SiteProvider(Providers.GoodFon);
                 var saved = provider.Download(ResolutionServices.GetEnabledResolutions(), folder);
 
-                Assert.Equal(new[] { Path.Combine(folder, "hill.png"), Path.Combine(folder, "sea.jpg") }, saved.OrderBy(f => f));
+                var expected = new[] { "dune.jpg", "hill.png", "sea.jpg" }.Select(name => Path.Combine(folder, name));
+                Assert.Equal(expected, saved.OrderBy(f => f));
                 Assert.Equal("sea", File.ReadAllText(Path.Combine(folder, "sea.jpg")));
-                Assert.Equal(2, Directory.GetFiles(folder).Length);
+                Assert.Equal(3, Directory.GetFiles(folder).Length);
                 Assert.Empty(provider.Download(ResolutionServices.GetEnabledResolutions(), folder));
             }
             finally
@@ -84,6 +87,7 @@ namespace BrineTor.Tests
         [Fact]
         public void ExternalAddressIsFetchedOnceAndCached()
         {
+            Assert.Equal(string.Empty, DatabaseServices.GetIp());
             _web.Serve("http://checkip.dyndns.org/", "<html><body>Current IP Address: 198.51.100.7</body></html>");
             Assert.Equal("198.51.100.7", DatabaseServices.GetIp());
 
