@@ -70,13 +70,10 @@ namespace BrineTor.AllTask
             BrineTor.Properties.Settings seting = new BrineTor.Properties.Settings();
 
             Random rand = new Random();
-            // Loops until some provider yields at least one image; if none ever does, the job
-            // never returns.
-            while (true)
+            // Tries each provider once, in random order, until one yields at least one image; the
+            // enum value at ordinal 0 is never picked: with N names, index falls in 1..N-1.
+            foreach (int index in Enumerable.Range(1, values - 1).OrderBy(i => rand.Next()))
             {
-                // Next's upper bound is exclusive, so the enum value at ordinal 0 is never picked;
-                // with N names, index falls in 1..N-1.
-                int index = rand.Next(1, values);
                 BrineTor.Utils.Providers providers = (Providers)index;
 
                 Type getservice = typeof(BL.Providers.IProvider);

@@ -55,15 +55,7 @@ namespace BrineTor.UserControls
 
         private void LoadPictures()
         {
-            try
-            {
-                lstImages.ItemsSource = Util.LoadImage(Provider, WallPapersPath());
-            }
-            catch (DirectoryNotFoundException)
-            {
-                // Nothing downloaded yet, or an included folder is gone.
-                lstImages.ItemsSource = null;
-            }
+            lstImages.ItemsSource = Util.LoadImage(Provider, WallPapersPath());
         }
 
         private void UcProvider_Loaded(object sender, RoutedEventArgs e)

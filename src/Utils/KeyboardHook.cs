@@ -18,10 +18,14 @@ namespace BrineTor.Utils
         public KeyboardHook(ModifierKeys modifierKeys, System.Windows.Forms.Keys key, Window window)
         {
             _id = ++_lastId;
-            // The hook is built in the window's constructor, before it has a handle of its own.
-            var handle = new WindowInteropHelper(window).EnsureHandle();
-            HwndSource.FromHwnd(handle).AddHook(WndProc);
-            RegisterHotKey(handle, _id, (uint)modifierKeys, (uint)key);
+            // The hook is built in the window's constructor, before it has a handle of its own:
+            // the key is registered when the window's first Show() creates one.
+            window.SourceInitialized += (sender, e) =>
+            {
+                var handle = new WindowInteropHelper(window).Handle;
+                HwndSource.FromHwnd(handle).AddHook(WndProc);
+                RegisterHotKey(handle, _id, (uint)modifierKeys, (uint)key);
+            };
         }
 
         public event Action<KeyboardHook> HotKeyPressed;

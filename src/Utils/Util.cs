@@ -120,7 +120,7 @@ namespace BrineTor.Utils
 
         /// <summary>
         /// Lists the png, jpg and jpeg files of a provider: the included folders for Own, else the
-        /// provider's folder under path. A missing folder throws.
+        /// provider's folder under path. A folder that does not exist has no pictures.
         /// </summary>
         public static IList<string> LoadImage(Providers provider, string path)
         {
@@ -131,6 +131,11 @@ namespace BrineTor.Utils
             foreach (var folder in folders)
             {
                 var dirInfo = new DirectoryInfo(folder);
+                if (!dirInfo.Exists)
+                {
+                    continue;
+                }
+
                 foreach (var pattern in PicturePatterns)
                 {
                     files.AddRange(dirInfo.GetFiles(pattern, SearchOption.AllDirectories).Select(file => file.FullName));

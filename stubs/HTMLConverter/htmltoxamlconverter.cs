@@ -12,7 +12,7 @@ namespace HTMLConverter
     {
         private const string XamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
 
-        private static readonly Regex BlockBreak = new Regex(@"<\s*/?\s*(p|br|div|li)\b[^>]*>", RegexOptions.IgnoreCase);
+        private static readonly Regex BlockBreak = new Regex(@"<\s*/?\s*(?:p|br|div|li)\b[^>]*>", RegexOptions.IgnoreCase);
         private static readonly Regex Tag = new Regex(@"<[^>]*>");
         private static readonly Regex Spaces = new Regex(@"\s+");
 

@@ -6,6 +6,7 @@ namespace BrineTor.Tests
     using System.Linq;
     using System.Net;
     using System.Net.Sockets;
+    using System.Threading.Tasks;
     using BrineTor.Properties;
     using WebSites;
     using Xunit;
@@ -26,6 +27,15 @@ namespace BrineTor.Tests
             var paths = names.Select(name => Path.Combine(folder, name)).ToList();
             paths.ForEach(path => File.WriteAllText(path, "picture"));
             return paths;
+        }
+
+        /// <summary>
+        /// Runs a call that may never return on a thread of its own, and fails when it has not
+        /// returned within 20 seconds.
+        /// </summary>
+        public static void Within(Action call)
+        {
+            Assert.True(Task.Run(call).Wait(TimeSpan.FromSeconds(20)), "the call did not return");
         }
     }
 

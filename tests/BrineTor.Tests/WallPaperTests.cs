@@ -75,6 +75,12 @@ namespace BrineTor.Tests
 
                 Assert.False(Util.ChangeWallPaper(Path.Combine(folder, "missing.jpg")));
                 Assert.Contains(Settings.Default.CurrentWallPaper, pictures);
+
+                WallPaperServices.addExcludeWallPaper(pictures[0]);
+                WallPaperServices.addExcludeWallPaper(pictures[2]);
+                string pick = null;
+                TestFiles.Within(() => pick = WallPaperServices.GetRandomWallpaper());
+                Assert.Equal(string.Empty, pick);
             }
             finally
             {
@@ -86,9 +92,9 @@ namespace BrineTor.Tests
         [Fact]
         public void SchedulerJobSetsAPictureOfTheSites()
         {
+            // One site holds the pictures; the folders of the others do not exist yet.
             var root = TestFiles.NewFolder();
-            var pictures = Enum.GetValues(typeof(Providers)).Cast<Providers>().Where(p => p != Providers.Own)
-                .SelectMany(p => TestFiles.Pictures(Path.Combine(root, p.ToString()), p + ".jpg")).ToList();
+            var pictures = TestFiles.Pictures(Path.Combine(root, Providers.SkinsBe.ToString()), "a.jpg", "b.png");
             Settings.Default.WallPapersPath = root;
             Settings.Default.CurrentWallPaper = string.Empty;
             Settings.Default.Save();
@@ -98,8 +104,24 @@ namespace BrineTor.Tests
             for (var i = 0; i < 100 && Settings.Default.CurrentWallPaper == string.Empty; i++)
                 System.Threading.Thread.Sleep(100);
             job.Shutdown(true);
-
             Assert.Contains(Settings.Default.CurrentWallPaper, pictures);
+
+            // Each run finds the one site with pictures, whichever order it tries the sites in.
+            for (var i = 0; i < 30; i++)
+            {
+                Settings.Default.CurrentWallPaper = string.Empty;
+                TestFiles.Within(() => new WallPaperChange().Execute(null));
+                Assert.Contains(Settings.Default.CurrentWallPaper, pictures);
+            }
+
+            // With every site folder empty, a run ends without a wallpaper.
+            File.Delete(pictures[0]);
+            File.Delete(pictures[1]);
+            foreach (var provider in Enum.GetNames(typeof(Providers)))
+                Directory.CreateDirectory(Path.Combine(root, provider));
+            Settings.Default.CurrentWallPaper = string.Empty;
+            TestFiles.Within(() => new WallPaperChange().Execute(null));
+            Assert.Equal(string.Empty, Settings.Default.CurrentWallPaper);
         }
     }
 }

@@ -69,21 +69,21 @@ namespace BrineTor.BL.Services
                 files.AddRange(dirInfo.GetFiles("*.jpeg", SearchOption.AllDirectories));
             }
 
-            if (files.Count > 0)
+            Random r = new Random();
+            while (files.Count > 0)
             {
-                Random r = new Random();
-                var ret = ((FileInfo)files[r.Next(0, files.Count)]).FullName;
+                int pick = r.Next(0, files.Count);
+                var ret = ((FileInfo)files[pick]).FullName;
                 if (getExcludeWallPaper(ret) == 0)
                 {
                     return ret;
                 }
 
-                // Retries by recursion with a fresh scan each time; if every file is excluded this
-                // never ends and the stack overflows.
-                return GetRandomWallpaper();
+                // Retries without the excluded file, until none of the scanned files is left.
+                files.RemoveAt(pick);
             }
 
-            // Empty means folders exist but hold no png, jpg or jpeg files.
+            // Empty means folders exist but hold no png, jpg or jpeg files that are not excluded.
             return string.Empty;
         }
     }
