@@ -39,7 +39,8 @@ namespace BrineTor
             var settings = Settings.Default;
             Timer = new DispatcherTimer();
             Timer.Tick += Timer_Tick;
-            Timer.Interval = Util.GetDuration(settings.RefreshIntervall, (Units)Enum.Parse(typeof(Units), settings.RefreshUnit));
+            Timer.Interval = Util.GetDuration(settings.RefreshIntervall, string.IsNullOrWhiteSpace(settings.RefreshUnit)
+                ? Units.Minutes : (Units)Enum.Parse(typeof(Units), settings.RefreshUnit));
             if (settings.RefreshIntervall > 0)
                 Timer.Start();
 

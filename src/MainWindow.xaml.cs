@@ -159,7 +159,8 @@ namespace BrineTor
 
             TimeSpan ts = DateTime.Now.Subtract(settings.LastUpdate);
             TimeSpan objDuration = Util.GetDurationUpdate(settings.UpdateIntervall,
-                (UpdateUnits)Enum.Parse(typeof(UpdateUnits), settings.UpdateUnit));
+                string.IsNullOrWhiteSpace(settings.UpdateUnit) ? UpdateUnits.Days
+                    : (UpdateUnits)Enum.Parse(typeof(UpdateUnits), settings.UpdateUnit));
             if (ts > objDuration)
                 DownloadImages();
         }
@@ -344,14 +345,16 @@ namespace BrineTor
         private void ctxDeleteCurrent_Click(object sender, RoutedEventArgs e)
         {
             var settings = BrineTor.Properties.Settings.Default;
-            // The file is deleted before a new wallpaper is chosen.
-            File.Delete(settings.CurrentWallPaper);
+            // The file, when one is stored, is deleted before a new wallpaper is chosen.
+            if (!string.IsNullOrWhiteSpace(settings.CurrentWallPaper))
+                File.Delete(settings.CurrentWallPaper);
             ChangeWallpaper();
         }
         private void ctxShowCurrent_Click(object sender, RoutedEventArgs e)
         {
             var settings = BrineTor.Properties.Settings.Default;
-            Process.Start(settings.CurrentWallPaper);
+            if (!string.IsNullOrWhiteSpace(settings.CurrentWallPaper))
+                Process.Start(settings.CurrentWallPaper);
         }
 
         private void ctxClose_Click(object sender, RoutedEventArgs e)
@@ -581,8 +584,8 @@ namespace BrineTor
 
         /// <summary>
         /// Saves both intervals, and non-numeric text becomes 0. The unit is read from
-        /// settings.RefreshUnit, which only changes when Preferences are applied, so a new unit
-        /// must be applied there first.
+        /// settings.RefreshUnit (empty counts as Minutes), which only changes when Preferences are
+        /// applied, so a new unit must be applied there first.
         /// </summary>
         private void ApplyAutoUpdate_Click(object sender, RoutedEventArgs e)
         {
@@ -609,7 +612,8 @@ namespace BrineTor
                 dt.Stop();
 
 
-                dt.Interval = Util.GetDuration(settings.RefreshIntervall, (Units)Enum.Parse(typeof(Units), settings.RefreshUnit));
+                dt.Interval = Util.GetDuration(settings.RefreshIntervall, string.IsNullOrWhiteSpace(settings.RefreshUnit)
+                    ? Units.Minutes : (Units)Enum.Parse(typeof(Units), settings.RefreshUnit));
 
                 dt.Start();
             }

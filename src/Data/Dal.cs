@@ -61,15 +61,14 @@ namespace BrineTor.Data
         /// </summary>
         public void CreateConfigurationTable()
         {
-            var connection = new SQLiteConnection(_connectionString);
-            var cmd = connection.CreateCommand();
-            cmd.CommandType = CommandType.Text;
-            cmd.CommandText = "CREATE TABLE Configuration (Key VARCHAR(50) NOT NULL, Value VARCHAR(50) NOT NULL)";
-            connection.Open();
-            cmd.ExecuteNonQuery();
-            cmd.Dispose();
-            connection.Close();
-            connection.Dispose();
+            using (var connection = new SQLiteConnection(_connectionString))
+            using (var cmd = connection.CreateCommand())
+            {
+                cmd.CommandType = CommandType.Text;
+                cmd.CommandText = "CREATE TABLE Configuration (Key VARCHAR(50) NOT NULL, Value VARCHAR(50) NOT NULL)";
+                connection.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         /// <summary>

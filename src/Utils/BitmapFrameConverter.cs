@@ -13,6 +13,7 @@ namespace BrineTor.Utils
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            FileStream stream = null;
             try
             {
                 string fileName = (string)value;
@@ -22,7 +23,7 @@ namespace BrineTor.Utils
                     bitmap.BeginInit();
                     // The stream is opened here and disposed right after Freeze, which works only
                     // because OnLoad caching reads the whole image during EndInit.
-                    bitmap.StreamSource = new FileStream(fileName, FileMode.Open, FileAccess.Read);
+                    bitmap.StreamSource = stream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                     // Decoding at 200 pixels wide keeps thumbnails small; the DecodePixelWidth
                     // property is not used.
                     bitmap.DecodePixelWidth = 200;
@@ -39,6 +40,8 @@ namespace BrineTor.Utils
             }
             catch (Exception)
             {
+                if (stream != null)
+                    stream.Dispose();
                 return DependencyProperty.UnsetValue;
             }
         }
