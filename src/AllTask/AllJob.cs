@@ -27,23 +27,23 @@ namespace BrineTor.AllTask
             }
 
             //declare job
-            IJobDetail jobdetailexe = JobBuilder.Create<WallPaperChange>()
+            IJobDetail jobDetail = JobBuilder.Create<WallPaperChange>()
                                        .WithIdentity("job1", "group1")
                                        .Build();
 
             //declare trigger
-            var triggerListExe = TriggerBuilder.Create()
+            var trigger = TriggerBuilder.Create()
                  .WithIdentity("trigger1", "group1")
                  .StartNow()
                  .WithSimpleSchedule(x => x.WithIntervalInMinutes(changemin).RepeatForever())
                  .Build();
 
             //Assign task and trigger
-            Quartz.Collection.ISet<ITrigger> setTrigerExe = new Quartz.Collection.HashSet<ITrigger>();
-            setTrigerExe.Add(triggerListExe);
+            Quartz.Collection.ISet<ITrigger> triggers = new Quartz.Collection.HashSet<ITrigger>();
+            triggers.Add(trigger);
             // Add throws on a duplicate key, so StartJob can only be called once per AllJob
             // instance.
-            _DicJobs.Add(jobdetailexe, setTrigerExe);
+            _DicJobs.Add(jobDetail, triggers);
 
             //schedule jobs
             _Scheduler.ScheduleJobs(_DicJobs, true);
@@ -54,9 +54,9 @@ namespace BrineTor.AllTask
 
         }
 
-        internal void Shutdown(bool p)
+        internal void Shutdown(bool waitForJobsToComplete)
         {
-            _Scheduler.Shutdown(p);
+            _Scheduler.Shutdown(waitForJobsToComplete);
         }
     }
 
@@ -66,32 +66,28 @@ namespace BrineTor.AllTask
 
         public void Execute(IJobExecutionContext context)
         {
-            int values = Enum.GetNames(typeof(BrineTor.Utils.Providers)).Length;
-            BrineTor.Properties.Settings seting = new BrineTor.Properties.Settings();
+            int providerCount = Enum.GetNames(typeof(BrineTor.Utils.Providers)).Length;
+            BrineTor.Properties.Settings settings = new BrineTor.Properties.Settings();
 
             Random rand = new Random();
             // Tries each provider once, in random order, until one yields at least one image; the
             // enum value at ordinal 0 is never picked: with N names, index falls in 1..N-1.
-            foreach (int index in Enumerable.Range(1, values - 1).OrderBy(i => rand.Next()))
+            foreach (int index in Enumerable.Range(1, providerCount - 1).OrderBy(i => rand.Next()))
             {
-                BrineTor.Utils.Providers providers = (Providers)index;
+                BrineTor.Utils.Providers provider = (Providers)index;
 
-                Type getservice = typeof(BL.Providers.IProvider);
                 string path = string.Empty;
                 // An empty or blank setting falls back to the user's documents folder.
-                if (string.IsNullOrWhiteSpace(seting.WallPapersPath))
+                if (string.IsNullOrWhiteSpace(settings.WallPapersPath))
                     path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                 else
-                    path = seting.WallPapersPath;
-                IList<string> pictrueline = BrineTor.Utils.Util.LoadImage((Providers)providers, path);
+                    path = settings.WallPapersPath;
+                IList<string> pictures = BrineTor.Utils.Util.LoadImage(provider, path);
 
 
-                if (pictrueline != null && pictrueline.Any())
+                if (pictures != null && pictures.Any())
                 {
-                    // Draws 1..Count and subtracts one below, giving every image in the list an
-                    // equal chance.
-                    int getrand = rand.Next(1, pictrueline.Count + 1);
-                    string pic = pictrueline[getrand - 1];
+                    string pic = pictures[rand.Next(pictures.Count)];
                     BrineTor.Utils.Util.ChangeWallPaper(pic);
                     break;
                 }
