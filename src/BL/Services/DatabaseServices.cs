@@ -53,8 +53,7 @@ namespace BrineTor.BL.Services
 
         public static int GetCount()
         {
-            var result = Dal.GetInstance.GetLaunch();
-            return result;
+            return Dal.GetInstance.GetLaunch();
         }
 
         public static bool GetDonate()
@@ -94,13 +93,13 @@ namespace BrineTor.BL.Services
             var backupResult = BackupDb(Dal.ConnectionString);
             if (!backupResult)
             {
-                var result1 = System.Windows.MessageBox.Show(
+                var answer = System.Windows.MessageBox.Show(
                     ((App)System.Windows.Application.Current).LoadedLanguageResourceDictionary[
                         "BackupErrorMessageConfirmation"].ToString(),
                     "BrineTor",
                     System.Windows.MessageBoxButton.YesNo);
                 // Answering No cancels the upgrade; Yes continues without a backup.
-                if (result1 == System.Windows.MessageBoxResult.No)
+                if (answer == System.Windows.MessageBoxResult.No)
                 {
                     return null;
                 }

@@ -12,14 +12,12 @@ namespace BrineTor.BL.Services
         /// </summary>
         public static IList<string> GetEnabledResolutions()
         {
-            var result = Dal.GetInstance.GetEnabledResolutions();
-            return result;
+            return Dal.GetInstance.GetEnabledResolutions();
         }
 
         public static IList GetResolutions()
         {
-            var result = Dal.GetInstance.GetResolutions();
-            return result;
+            return Dal.GetInstance.GetResolutions();
         }
 
         public static void UpdateResolutions(IList resolutions)

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using BrineTor.Data;
 
 namespace BrineTor.BL.Services
 {
@@ -31,28 +30,25 @@ namespace BrineTor.BL.Services
 
         public static int getExcludeWallPaper(string filePath)
         {
-            var result = Dal.GetInstance.GetExcludeWallPaper(filePath);
-            return result;
+            return Dal.GetInstance.GetExcludeWallPaper(filePath);
         }
 
         private static int GetIncludedFolder(string folderPath)
         {
-            var result = Dal.GetInstance.GetIncludeFolder(folderPath);
-            return result;
+            return Dal.GetInstance.GetIncludeFolder(folderPath);
         }
 
         public static IList<string> GetIncludedFolders()
         {
-            var result = Dal.GetInstance.GetIncludeFolders();
-            return result;
+            return Dal.GetInstance.GetIncludeFolders();
         }
 
         public static string GetRandomWallpaper()
         {
             // ArrayList holds FileInfo entries; they are cast back when one is picked.
             ArrayList files = new ArrayList();
-            var liste = GetIncludedFolders();
-            if (liste == null || liste.Count == 0)
+            var folders = GetIncludedFolders();
+            if (folders == null || folders.Count == 0)
             {
                 // Thrown instead of returning empty so the caller can prompt the user to pick
                 // folders.
@@ -60,7 +56,7 @@ namespace BrineTor.BL.Services
                                          + "Please go to Options -> Manage Selection Folders");
             }
 
-            foreach (String source in liste)
+            foreach (String source in folders)
             {
                 DirectoryInfo dirInfo = new DirectoryInfo(source);
                 // Subfolders are searched too, and a missing folder makes GetFiles throw.
