@@ -28,7 +28,7 @@ namespace BrineTor.Data
 
             // The constructor only checks that the file exists. It does not check whether the
             // tables inside it exist.
-            var path = Path.GetFullPath(Util.ParseConnectionString((_connectionString)));
+            var path = Path.GetFullPath(Util.ParseConnectionString(_connectionString));
             if (!File.Exists(path))
             {
                 throw new FileNotFoundException("Can't find Database : " + path + ". Please go to options to change it");
@@ -237,7 +237,7 @@ namespace BrineTor.Data
             var connection = new SQLiteConnection(_connectionString);
             var cmd = connection.CreateCommand();
             cmd.CommandType = CommandType.Text;
-            cmd.CommandText = String.Format("Select Name from Resolution where Enabled=1");
+            cmd.CommandText = "Select Name from Resolution where Enabled=1";
             connection.Open();
             var sqLiteDataReader = cmd.ExecuteReader();
             if (sqLiteDataReader.HasRows)
@@ -289,7 +289,7 @@ namespace BrineTor.Data
             var connection = new SQLiteConnection(_connectionString);
             var cmd = connection.CreateCommand();
             cmd.CommandType = CommandType.Text;
-            cmd.CommandText = String.Format("Select FolderPath from IncludedFolder");
+            cmd.CommandText = "Select FolderPath from IncludedFolder";
             connection.Open();
             var sqLiteDataReader = cmd.ExecuteReader();
             if (sqLiteDataReader.HasRows)
@@ -390,7 +390,7 @@ namespace BrineTor.Data
             var connection = new SQLiteConnection(_connectionString);
             var cmd = connection.CreateCommand();
             cmd.CommandType = CommandType.Text;
-            cmd.CommandText = String.Format("Select Id,Name,Enabled from Resolution");
+            cmd.CommandText = "Select Id,Name,Enabled from Resolution";
             connection.Open();
             var sqLiteDataReader = cmd.ExecuteReader();
             if (sqLiteDataReader.HasRows)
