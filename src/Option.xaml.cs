@@ -1,7 +1,6 @@
 namespace BrineTor
 {
     using BrineTor.Properties;
-    using System;
     using System.Windows;
     using System.Windows.Controls;
 
@@ -14,16 +13,7 @@ namespace BrineTor
 				
 			this.InitializeComponent();
             this.settings = Settings.Default;
-            try
-            {
-                // The setting is round-tripped through its string form and int.Parse, so a value
-                // that is not a whole number throws out of the constructor.
-                this.txtmin.Text = int.Parse(this.settings.wallpaperchange.ToString()).ToString();
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            this.txtmin.Text = this.settings.wallpaperchange.ToString();
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
