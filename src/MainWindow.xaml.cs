@@ -430,10 +430,10 @@ namespace BrineTor
             settings.Save();
             // Only visible providers download. Visibility comes from the site settings through
             // ShowHideProviders, which runs in the constructor.
-            foreach (UserControls.UcProvider provid in mainStack.Children)
+            foreach (UserControls.UcProvider provider in mainStack.Children)
             {
-                if (provid.Visibility==Visibility.Visible)
-                    provid.Update();
+                if (provider.Visibility==Visibility.Visible)
+                    provider.Update();
             }
         }
 
