@@ -192,7 +192,7 @@ namespace BrineTor
         {
             if (_objNewVersion != null)
             {
-                string xaml = HTMLConverter.htmltoxamlconverter.ConvertHtmlToXaml(((TextSyndicationContent)_objNewVersion.Content).Text, true);
+                string xaml = HTMLConverter.HtmlToXamlConverter.ConvertHtmlToXaml(((TextSyndicationContent)_objNewVersion.Content).Text, true);
                 var fd = (FlowDocument)XamlReader.Parse(xaml);
                 var viewer = new NewsViewer { DataContext = new News { Title = _objNewVersion.Title.Text } };
                 viewer.docViewer.Document = fd;

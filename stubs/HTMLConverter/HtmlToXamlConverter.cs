@@ -8,7 +8,7 @@ namespace HTMLConverter
     using System.Text;
     using System.Text.RegularExpressions;
 
-    public static class htmltoxamlconverter
+    public static class HtmlToXamlConverter
     {
         private const string XamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
 
